@@ -625,6 +625,14 @@ public partial class BlackjackBehaviour : MonoBehaviour
 
     }
     /// <summary>
+    /// Deals one card to the user's split hand and adds its rank to that hand
+    /// </summary>
+    private void HitSplitPlayer(int SplitIndex)
+    {
+        HitPlayer(UserIndex);
+        SplitHandValues[SplitIndex, 0] += PlayerCardValues[UserIndex][PlayerCardValues[UserIndex].Length - 1];
+    }
+    /// <summary>
     /// This will reshugfie the cards 
     /// </summary>
     private void ReshuffleCards()

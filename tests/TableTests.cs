@@ -111,6 +111,12 @@ public class TableTests : IDisposable
         Start(1, "0\n0");
         Press("deal");
         Assert.Equal("Get out", Table.Status.text);
+        Start(1);
+        Press("bet 500", "chip 100", "chip 500");
+        Assert.Equal(1000, Table.Money);
+        Assert.Equal(600, Table.MoneyBet);
+        Table.Deal();
+        Assert.Equal(400, Table.Money);
         DealUntil(() => YourTurn);
         Assert.Equal(900, Table.Money);
         Assert.Equal("900", File.ReadAllLines(SaveFile)[0]);
@@ -134,6 +140,15 @@ public class TableTests : IDisposable
             string label = total <= 21 && (dealer > 21 || total > dealer) ? "win" : total == dealer ? "push" : "Lose";
             Assert.Equal(label, Table.PlayerStatuses[seat].text);
         }
+        // Against a dealer blackjack, a seat's own natural pushes and every other hand loses.
+        DealUntil(() =>
+        {
+            var seats = Table.PlayerIndices.Where(s => s != 3 && s != 7).ToList();
+            int natural = seats.FindIndex(s => Natural(s));
+            return Natural(7) && natural >= 0 && seats.Skip(natural + 1).Any(s => !Natural(s));
+        });
+        Press("stay");
+        Assert.All(Table.PlayerIndices.Where(s => s != 3 && s != 7), seat => Assert.Equal(Natural(seat) ? "push" : "Lose", Table.PlayerStatuses[seat].text));
     }
 
     [Fact]
@@ -189,6 +204,17 @@ public class TableTests : IDisposable
         Assert.Equal(3, Hand(3).Length);
         Assert.Equal(200, Table.MoneyBet);
         Assert.Equal(800, Table.Money);
+        DealUntil(() =>
+        {
+            if (!YourTurn || !UserIsLast)
+            {
+                return false;
+            }
+            Press("double");
+            return Total(Hand(3)) > 21 && Total(Hand(7)) <= 21;
+        });
+        Assert.Equal(800, Table.Money);
+        Assert.Equal("I lost", Table.PlayerStatuses[3].text);
         DealUntil(() => YourTurn, "150\n0");
         Press("double");
         Assert.Equal("Can't double", Table.Status.text);
@@ -291,6 +317,9 @@ public class TableTests : IDisposable
             Press("bet 10", "deal", "stay");
             Assert.Equal(round == 7 ? shown + 1 : shown, Advertisement.shownCount);
         }
+        Start(1, "1000\n6");
+        Press("bet 10", "deal", "stay");
+        Assert.Equal(shown + 2, Advertisement.shownCount);
     }
 
     [Fact]

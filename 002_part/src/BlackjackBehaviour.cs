@@ -212,9 +212,10 @@ public partial class BlackjackBehaviour : MonoBehaviour
         if (File.Exists(saveFile))
         {
             string[] words = File.ReadAllLines(saveFile);
-            // The first line is parsed as the bankroll. A missing or non-numeric first line throws
-            // here.
+            // The first line is parsed as the bankroll and the second as the ad counter. A missing
+            // or non-numeric line throws here.
             Money = int.Parse(words[0]);
+            AdCounter = int.Parse(words[1]);
             MoneyText.text = Money.ToString();
             if(Money == 0)
             {
@@ -904,7 +905,6 @@ public partial class BlackjackBehaviour : MonoBehaviour
     {
         int dealerHand = CalculateHandvalue(DealerIndex);
         bool dealerbusts = false;
-        bool playerblackjack = false;
         if(dealerHand > 21)
         {
             dealerbusts = true;
@@ -917,11 +917,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
             if (PlayerIndices[i] == UserIndex)
                 continue;
             int AIHand = CalculateHandvalue(PlayerIndices[i]);
-            // Once set, playerblackjack stays true for the remaining seats in this loop.
-            if(AIHand == 21 && NumCardsPerPlayer[PlayerIndices[i]] == 2)
-            {
-                playerblackjack = true;
-            }
+            bool playerblackjack = AIHand == 21 && NumCardsPerPlayer[PlayerIndices[i]] == 2;
             if(AIHand > dealerHand && AIHand <= 21)
             {
                 PlayerStatuses[PlayerIndices[i]].text = "win";
@@ -930,13 +926,13 @@ public partial class BlackjackBehaviour : MonoBehaviour
             {
                 PlayerStatuses[PlayerIndices[i]].text = "win";
             }
-            else if(CalculateHandvalue(PlayerIndices[i]) == 21 && dealerblackjack)
-            {
-                PlayerStatuses[PlayerIndices[i]].text = "Lose";
-            }
             else if(playerblackjack && dealerblackjack) 
             {
                 PlayerStatuses[PlayerIndices[i]].text = "push";
+            }
+            else if(CalculateHandvalue(PlayerIndices[i]) == 21 && dealerblackjack)
+            {
+                PlayerStatuses[PlayerIndices[i]].text = "Lose";
             }
             else if(AIHand == dealerHand)
             {
@@ -1176,13 +1172,12 @@ public partial class BlackjackBehaviour : MonoBehaviour
                 MoneyText.text = "$" + Money.ToString();
                 MoneyBetText.text = "$" + MoneyBet.ToString();
                 BettingSlider.value = MoneyBet;
-                // Exactly one card is dealt, and the turn passes at once. The bust check runs 2.5
-                // seconds later, after the card has had time to arrive.
+                // Exactly one card is dealt, and the bust check runs before the turn passes.
                 HitPlayer(PlayerIndices[CurrentPlayerTurn]);
                 PlayerStatuses[UserIndex].text = "Double!";
+                BustOrNotDouble();
                 CurrentPlayerTurn++;
                 StartPlayerTurn(CurrentPlayerTurn);
-                Invoke("BustOrNotDouble", 2.5f);
             }
             else
             {
@@ -1467,11 +1462,10 @@ public partial class BlackjackBehaviour : MonoBehaviour
 
     public void BetAmount(int amount)
     {
-        // Chips added with this call move from the bankroll into the bet right away, while still
-        // in the betting phase.
-        if (isBettingPhase && Money >= amount)
+        // Chips added with this call raise the bet while the bankroll still covers it; Deal takes
+        // the money.
+        if (isBettingPhase && Money >= MoneyBet + amount)
         {
-            Money-=amount;
             MoneyBet+=amount;
             MoneyText.text = "$" + Money.ToString();
             MoneyBetText.text = "$" + MoneyBet.ToString();
@@ -1575,8 +1569,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
     private void SaveGame()
     {
         string saveFile = Path.Combine(Application.persistentDataPath, "SaveFile1.0");
-        // The save file holds two lines: the bankroll, then the ad counter. Start reads only the
-        // first line.
+        // The save file holds two lines: the bankroll, then the ad counter. Start reads both.
         File.WriteAllLines(saveFile, new string[] { Money.ToString(), AdCounter.ToString() });
     }
    

@@ -68,6 +68,10 @@ public class TableTests : IDisposable
         return total;
     }
 
+    /// <summary>Whether a hand drew until it reached its number, or busted trying, and no further.</summary>
+    static bool StoppedAt(string hand, int stop) =>
+        Total(hand) >= stop && (hand.Length == 2 || Total(hand.Substring(0, hand.Length - 1)) < stop);
+
     static bool Natural(int seat) => Hand(seat).Length == 2 && Total(Hand(seat)) == 21;
     static bool YourTurn => Table.Status.text == "Your turn";
     static bool UserIsLast => Table.PlayerIndices[Table.PlayerIndices.Count - 2] == 3;
@@ -134,8 +138,7 @@ public class TableTests : IDisposable
         {
             string hand = Hand(seat);
             int stop = new[] { 17, 14, 20, 0, 12, Total(Hand(7).Substring(1, 1)) < 7 ? 15 : 12, 15 }[seat];
-            Assert.True(Total(hand) >= stop, seat + ": " + hand);
-            Assert.True(hand.Length == 2 || Total(hand.Substring(0, hand.Length - 1)) < stop, seat + ": " + hand);
+            Assert.True(StoppedAt(hand, stop), seat + ": " + hand);
             int total = Total(hand);
             string label = total <= 21 && (dealer > 21 || total > dealer) ? "win" : total == dealer ? "push" : "Lose";
             Assert.Equal(label, Table.PlayerStatuses[seat].text);
@@ -183,8 +186,7 @@ public class TableTests : IDisposable
             }
             Table.Stay();
             int user = Total(Hand(3)), dealer = Total(Hand(7));
-            string hand = Hand(7);
-            Assert.True(dealer >= 17 && (hand.Length == 2 || Total(hand.Substring(0, hand.Length - 1)) < 17), hand);
+            Assert.True(StoppedAt(Hand(7), 17), Hand(7));
             string outcome = dealer > 21 || user > dealer ? "win" : user == dealer ? "push" : "loss";
             Assert.Equal(900 + new Dictionary<string, int> { ["win"] = 200, ["push"] = 100, ["loss"] = 0 }[outcome], Table.Money);
             Simulation.Run(3.9f);

@@ -130,7 +130,7 @@ public static class MainScene
         for (int frame = 0; frame < 60 / Simulation.FrameTime && !Simulation.Idle; frame++)
         {
             Simulation.Run(Simulation.FrameTime);
-            if (Table != null && Table.Status.text != shown)
+            if (Table.Status.text != shown)
             {
                 Console.WriteLine(shown = Table.Status.text);
             }

@@ -135,6 +135,10 @@ public static class MainScene
                 Console.WriteLine(shown = Table.Status.text);
             }
         }
+        if (Table.Status.text != shown)
+        {
+            Console.WriteLine(Table.Status.text);
+        }
     }
 
     static void PrintTable()

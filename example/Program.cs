@@ -127,18 +127,19 @@ public static class MainScene
     /// <summary>Lets time run, for at most a minute, until nothing is pending, printing each new status.</summary>
     static void Settle(string shown)
     {
-        for (int frame = 0; frame < 60 / Simulation.FrameTime && !Simulation.Idle; frame++)
+        void PrintNewStatus()
         {
-            Simulation.Run(Simulation.FrameTime);
             if (Table.Status.text != shown)
             {
                 Console.WriteLine(shown = Table.Status.text);
             }
         }
-        if (Table.Status.text != shown)
+        for (int frame = 0; frame < 60 / Simulation.FrameTime && !Simulation.Idle; frame++)
         {
-            Console.WriteLine(Table.Status.text);
+            Simulation.Run(Simulation.FrameTime);
+            PrintNewStatus();
         }
+        PrintNewStatus();
     }
 
     static void PrintTable()

@@ -124,22 +124,17 @@ public static class MainScene
         return true;
     }
 
-    /// <summary>Lets time run, for at most a minute, until nothing is pending, printing each new status.</summary>
+    /// <summary>Lets time run, a frame at least and a minute at most, until nothing is pending, printing each new status.</summary>
     static void Settle(string shown)
     {
-        void PrintNewStatus()
+        for (int frame = 0; frame == 0 || frame < 60 / Simulation.FrameTime && !Simulation.Idle; frame++)
         {
+            Simulation.Run(Simulation.FrameTime);
             if (Table.Status.text != shown)
             {
                 Console.WriteLine(shown = Table.Status.text);
             }
         }
-        for (int frame = 0; frame < 60 / Simulation.FrameTime && !Simulation.Idle; frame++)
-        {
-            Simulation.Run(Simulation.FrameTime);
-            PrintNewStatus();
-        }
-        PrintNewStatus();
     }
 
     static void PrintTable()

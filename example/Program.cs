@@ -124,7 +124,7 @@ public static class MainScene
         return true;
     }
 
-    /// <summary>Lets time run, a frame at least (the first loads the scene) and a minute at most, until nothing is pending, printing each new status, also one a press set at once.</summary>
+    /// <summary>Lets time run, for at most a minute, until nothing is pending, printing each new status.</summary>
     static void Settle(string shown)
     {
         for (int frame = 0; frame == 0 || frame < 60 / Simulation.FrameTime && !Simulation.Idle; frame++)

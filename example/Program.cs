@@ -127,13 +127,17 @@ public static class MainScene
     /// <summary>Lets time run, for at most a minute, until nothing is pending, printing each new status.</summary>
     static void Settle(string shown)
     {
-        for (int frame = 0; frame == 0 || frame < 60 / Simulation.FrameTime && !Simulation.Idle; frame++)
+        for (int frame = 0; frame < 60 / Simulation.FrameTime && !Simulation.Idle; frame++)
         {
             Simulation.Run(Simulation.FrameTime);
             if (Table.Status.text != shown)
             {
                 Console.WriteLine(shown = Table.Status.text);
             }
+        }
+        if (Table.Status.text != shown)
+        {
+            Console.WriteLine(Table.Status.text);
         }
     }
 

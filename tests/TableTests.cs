@@ -165,11 +165,13 @@ public class TableTests : IDisposable
             }
             Table.HitMe();
             Assert.Equal(3, Hand(3).Length);
+            // A stay pressed while the hit is pending doesn't pass the turn a second time.
+            Table.Stay();
             Simulation.Run(1.1f);
             return Total(Hand(3)) > 21;
         });
         Assert.Equal("Bust!", Table.PlayerStatuses[3].text);
-        Assert.NotEqual(3, Table.PlayerIndices[Table.CurrentPlayerTurn]);
+        Assert.Equal(Table.PlayerIndices.IndexOf(3) + 1, Table.CurrentPlayerTurn);
     }
 
     [Fact]
@@ -263,6 +265,18 @@ public class TableTests : IDisposable
         Assert.Equal("Insurance Taken", Table.Status.text);
         Press("stay");
         Assert.Equal(1000, Table.Money);
+        // After a split, the insurance is still paid once.
+        DealUntil(() =>
+        {
+            if (!YourTurn || Hand(3)[0] != Hand(3)[1] || Hand(7)[1] != 'A' || !Natural(7))
+            {
+                return false;
+            }
+            Press("insurance", "split");
+            return Table.SplitHandValues.Cast<string>().All(h => Total(h) < 21);
+        });
+        Press("stay", "stay");
+        Assert.Equal(900, Table.Money);
     }
 
     [Fact]

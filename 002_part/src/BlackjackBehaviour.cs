@@ -758,7 +758,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
         else if (CalculateHandvalue(UserIndex) == CalculateHandvalue(DealerIndex))
         {
             //Push, the bet is returned
-            if (!DealerBusts && !playerbusts)
+            if (!DealerBusts && !playerbusts && !(hasBlackjack && DealerBlackjack))
             {
                 Money += MoneyBet;
                 MoneyText.text = "$" + Money.ToString();
@@ -836,12 +836,15 @@ public partial class BlackjackBehaviour : MonoBehaviour
             // one card of the pair and then gets one dealt card.
             if (numb == 2 && HandValue == 21 && DealerBlackjack)
             {
+                Money += MoneyBet;
+                MoneyText.text = "$" + Money.ToString();
                 PlayerStatuses[UserIndex].text += "push";
                 AudioSource.PlayClipAtPoint(ChipSound, Camera.main.transform.position);
                 if (InsuranceTaken)
                 {
                     Status.text += "\nInsurance Paid";
                     Money += insuranceAmount;
+                    InsuranceTaken = false;
                     MoneyText.text = "$" + Money.ToString();
                 }
             }
@@ -886,6 +889,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
                 {
                     Status.text += "\nInsurance Paid";
                     Money += insuranceAmount;
+                    InsuranceTaken = false;
                     MoneyText.text = "$" + Money.ToString();
                     AudioSource.PlayClipAtPoint(ChipSound, Camera.main.transform.position);
                 }
@@ -1228,7 +1232,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
 
     public void Split()
     {
-        if(PlayerIndices[CurrentPlayerTurn] == UserIndex)
+        if(isBettingPhase == false && PlayerIndices[CurrentPlayerTurn] == UserIndex)
         {
             // The user's seat index is 3, so this is the user's hand. A split needs the first two
             // ranks to be equal, so "T" and "K" do not count as a pair.
@@ -1419,7 +1423,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
     /// </summary>
     public void Stay()
     {
-        if (isBettingPhase == false && PlayerIndices[CurrentPlayerTurn] == UserIndex)
+        if (isBettingPhase == false && PlayerIndices[CurrentPlayerTurn] == UserIndex && HitCooldown == false)
         {
             if (!HasSplit)
             {

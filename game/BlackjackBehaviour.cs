@@ -402,7 +402,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
                 // This reads the dealer's second card as a point value. Below 10, the user's
                 // blackjack is paid at once; with a 10-value card or an ace it waits for the
                 // dealer's result.
-                if(CalculateCardValue(PlayerCardValues[7][1]) < 10)
+                if(CalculateCardValue(PlayerCardValues[DealerIndex][1]) < 10)
                 {
                     Status.text = "Blackjack! Win 3 to 2!";
                     // Deal already took the stake, so the payout is the stake back plus 1.5 times
@@ -1234,9 +1234,9 @@ public partial class BlackjackBehaviour : MonoBehaviour
     {
         if(isBettingPhase == false && PlayerIndices[CurrentPlayerTurn] == UserIndex)
         {
-            // The user's seat index is 3, so this is the user's hand. A split needs the first two
-            // ranks to be equal, so "T" and "K" do not count as a pair.
-            string handvalue = PlayerCardValues[3];
+            // This is the user's hand. A split needs the first two ranks to be equal, so "T" and
+            // "K" do not count as a pair.
+            string handvalue = PlayerCardValues[UserIndex];
             if(handvalue[0] == handvalue[1] && !HasSplit)
             {
                 // Splitting takes a second stake equal to MoneyBet. Both hands are then settled
@@ -1259,7 +1259,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
                     if(CalculateHandvalue(SplitHandValues[SplitTurnIndex, 0]) == 21)
                     {
                         PlayerStatuses[UserIndex].text = "Blackjack!";
-                        if (CalculateCardValue(PlayerCardValues[7][1]) < 10)
+                        if (CalculateCardValue(PlayerCardValues[DealerIndex][1]) < 10)
                         {
                             Status.text = "Blackjack! Win 3 to 2!";
                             Money += MoneyBet;
@@ -1275,7 +1275,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
                         SplitTurnIndex++;
                         if(CalculateHandvalue(SplitHandValues[SplitTurnIndex, 0]) == 21)
                         {
-                            if (CalculateCardValue(PlayerCardValues[7][1]) < 10)
+                            if (CalculateCardValue(PlayerCardValues[DealerIndex][1]) < 10)
                             {
                                 Status.text = "Blackjack! Win 3 to 2!";
                                 Money += MoneyBet;
@@ -1304,7 +1304,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
     {
         // Insurance is offered only on the user's turn, with two cards, when the dealer's second
         // card is an ace.
-        if (NumCardsPerPlayer[PlayerIndices[CurrentPlayerTurn]] == 2 && PlayerIndices[CurrentPlayerTurn] == UserIndex && PlayerCardValues[7][1] == 'A')
+        if (NumCardsPerPlayer[PlayerIndices[CurrentPlayerTurn]] == 2 && PlayerIndices[CurrentPlayerTurn] == UserIndex && PlayerCardValues[DealerIndex][1] == 'A')
         {
             if(MoneyBet > 1)
             {
@@ -1373,7 +1373,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
             if(SplitTurnIndex == 1 && CalculateHandvalue(SplitHandValues[SplitTurnIndex, 0]) == 21)
             {
                 PlayerStatuses[PlayerIndices[CurrentPlayerTurn]].text = "Blackjack!";
-                if (CalculateCardValue(PlayerCardValues[7][1]) < 10)
+                if (CalculateCardValue(PlayerCardValues[DealerIndex][1]) < 10)
                 {
                     Status.text = "Blackjack! Win 3 to 2!";
                     Money += MoneyBet;
@@ -1393,7 +1393,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
             if (SplitTurnIndex == 1 && CalculateHandvalue(SplitHandValues[SplitTurnIndex, 0]) == 21)
             {
                 PlayerStatuses[PlayerIndices[CurrentPlayerTurn]].text = "Blackjack!";
-                if (CalculateCardValue(PlayerCardValues[7][1]) < 10)
+                if (CalculateCardValue(PlayerCardValues[DealerIndex][1]) < 10)
                 {
                     Status.text = "Blackjack! Win 3 to 2!";
                     Money += MoneyBet;
@@ -1440,7 +1440,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
                 if (SplitTurnIndex == 1 && CalculateHandvalue(SplitHandValues[SplitTurnIndex, 0]) == 21)
                 {
                     PlayerStatuses[PlayerIndices[CurrentPlayerTurn]].text = "Blackjack!";
-                    if (CalculateCardValue(PlayerCardValues[7][1]) < 10)
+                    if (CalculateCardValue(PlayerCardValues[DealerIndex][1]) < 10)
                     {
                         Status.text = "Blackjack! Win 3 to 2!";
                         Money += MoneyBet;

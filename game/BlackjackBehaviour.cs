@@ -119,7 +119,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
     /// <summary>
     /// Whether the cards are shuffled after every round
     /// </summary>
-    public bool ShfflAfterRound;
+    public bool ShuffleAfterRound;
     public bool InsuranceTaken;
     public Text NumDecksText;
     public Image CardToSpawn;
@@ -179,7 +179,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
 
         // RandomBool returns true about half the time, so each session either reshuffles the full
         // shoe every round or plays down the shoe.
-        ShfflAfterRound = RandomBool();
+        ShuffleAfterRound = RandomBool();
     }
 
     /// <summary>
@@ -537,18 +537,17 @@ public partial class BlackjackBehaviour : MonoBehaviour
     /// This gives the same total as the overload above, but for any hand string, such as a split
     /// hand.
     /// </summary>
-    private int CalculateHandvalue(string s)
+    private int CalculateHandvalue(string PlayerCards)
     {
         int HandValue = 0;
         int numberOfAces = 0;
-        string PlayerCards = s;
         
         for (int i = 0; i < PlayerCards.Length; i++)
         {
-            int hi;
-            if (int.TryParse(PlayerCards[i].ToString(), out hi))
+            int value;
+            if (int.TryParse(PlayerCards[i].ToString(), out value))
             {
-                HandValue += hi;
+                HandValue += value;
             }
             else if (PlayerCards[i] == 'A')
             {
@@ -809,7 +808,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
         Debug.Log("GO HERE");
         PlayerStatuses[UserIndex].text = " ";
         Debug.Log(PlayerStatuses[UserIndex].text);
-        int dealerH = CalculateHandvalue(DealerIndex);
+        int dealerHand = CalculateHandvalue(DealerIndex);
 
         // Each split hand is settled on its own against the full MoneyBet. An empty hand string
         // marks a hand already paid as a blackjack during play, so it only shows "WIN" here.
@@ -825,7 +824,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
                 continue;
             }
             int HandValue = CalculateHandvalue(SplitHandValues[j, 0]);
-            int numb = SplitHandValues[j, 0].Length;
+            int NumCardsInHand = SplitHandValues[j, 0].Length;
             bool busted = false;
             if(HandValue > 21)
             {
@@ -834,7 +833,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
 
             // A two-card 21 counts as a blackjack for a split hand. Each hand string starts with
             // one card of the pair and then gets one dealt card.
-            if (numb == 2 && HandValue == 21 && DealerBlackjack)
+            if (NumCardsInHand == 2 && HandValue == 21 && DealerBlackjack)
             {
                 Money += MoneyBet;
                 MoneyText.text = "$" + Money.ToString();
@@ -848,7 +847,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
                     MoneyText.text = "$" + Money.ToString();
                 }
             }
-            else if (numb == 2 && HandValue == 21 && !DealerBlackjack)
+            else if (NumCardsInHand == 2 && HandValue == 21 && !DealerBlackjack)
             {
                 Money += MoneyBet;
                 Money += (int)(MoneyBet * 1.5f);
@@ -856,7 +855,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
                 PlayerStatuses[UserIndex].text += "WIN";
                 AudioSource.PlayClipAtPoint(WinChipsSound, Camera.main.transform.position);
             }
-            else if (HandValue > dealerH && !busted && !DealerBusts)
+            else if (HandValue > dealerHand && !busted && !DealerBusts)
             {
                 //User wins
                 Money += MoneyBet;
@@ -874,7 +873,7 @@ public partial class BlackjackBehaviour : MonoBehaviour
                 PlayerStatuses[UserIndex].text += "win";
                 AudioSource.PlayClipAtPoint(WinChipsSound, Camera.main.transform.position);
             }
-            else if (!DealerBusts && !busted && HandValue == dealerH)
+            else if (!DealerBusts && !busted && HandValue == dealerHand)
             {
                 Money += MoneyBet;
                 MoneyText.text = "$" + Money.ToString();
@@ -1236,8 +1235,8 @@ public partial class BlackjackBehaviour : MonoBehaviour
         {
             // This is the user's hand. A split needs the first two ranks to be equal, so "T" and
             // "K" do not count as a pair.
-            string handvalue = PlayerCardValues[UserIndex];
-            if(handvalue[0] == handvalue[1] && !HasSplit)
+            string UserCards = PlayerCardValues[UserIndex];
+            if(UserCards[0] == UserCards[1] && !HasSplit)
             {
                 // Splitting takes a second stake equal to MoneyBet. Both hands are then settled
                 // against that same amount.
@@ -1248,8 +1247,8 @@ public partial class BlackjackBehaviour : MonoBehaviour
                     HasSplit = true;
                     PlayerStatuses[UserIndex].text = "Split!";
                     // Each split hand starts with one card of the pair and is then dealt one more.
-                    SplitHandValues[0, 0] = handvalue[0].ToString();
-                    SplitHandValues[1, 0] = handvalue[1].ToString();
+                    SplitHandValues[0, 0] = UserCards[0].ToString();
+                    SplitHandValues[1, 0] = UserCards[1].ToString();
 
                     HitSplitPlayer(0);
                     HitSplitPlayer(1);
@@ -1502,9 +1501,9 @@ public partial class BlackjackBehaviour : MonoBehaviour
         DiscardPile.AddRange(CardsExhausted);
         DiscardPile = RemoveDupes(DiscardPile);
         CardsExhaustedGO.Clear();
-        // When ShfflAfterRound is set, the shoe is counted as full before every deal that has any
+        // When ShuffleAfterRound is set, the shoe is counted as full before every deal that has any
         // discards.
-        if(ShfflAfterRound && DiscardPile.Count != 0)
+        if(ShuffleAfterRound && DiscardPile.Count != 0)
         {
             ShuffleCards();
         }

@@ -290,7 +290,7 @@ public class TableTests : IDisposable
     [Fact]
     public void EmptyShoeTakesBackTheDiscardsAndShowsTheBridge()
     {
-        for (int seed = 0; Table == null || Table.ShfflAfterRound || Table.NumDecks != 1 || Table.NumPlayers != 0; seed++)
+        for (int seed = 0; Table == null || Table.ShuffleAfterRound || Table.NumDecks != 1 || Table.NumPlayers != 0; seed++)
         {
             Start(seed);
         }
